@@ -47,6 +47,8 @@ public class Obstaculos : MonoBehaviour
     {
         int VPosicoes = UnityEngine.Random.Range(0, posicoes_Clone.Count);
         int VCores = UnityEngine.Random.Range(0, cores_Clone.Count);
+        // A set cloned from the one before keeps its "CentroArco" tag, so each ring starts as "Arco".
+        t.tag = "Arco";
         t.localPosition = posicoes_Clone[VPosicoes];
         mesh1.material.color = cores_Clone[VCores];
         mesh2.material.color = cores_Clone[VCores];
