@@ -228,7 +228,8 @@ public class Cena
         else
         {
             botao(partes.Length > 1 ? Numero(1) : 0);
-            Engine.Frame();
+            // A tap lasts some frames: what Destroy leaves to the end of a frame is gone before the next tap.
+            Esperar(0.1f);
         }
         return Tela();
     }
