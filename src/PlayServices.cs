@@ -5,7 +5,7 @@ using UnityEngine;
 /// Achievements and the leaderboard on Play Games. The platform is activated the first time either
 /// is used.
 /// </summary>
-public class PlayServices
+public static class PlayServices
 {
     private const string LEADERBOARD_ID = "LEADERBOARD_ID_RECORD";
 

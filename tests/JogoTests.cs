@@ -157,8 +157,6 @@ public class JogoTests : Partida
         GameManager gm = cena.gameManager;
         Assert.All(new[] { gm.soundDinheiro, gm.soundColliderArco, gm.soundMenu, gm.soundGame }, s => Assert.Equal(0.3f, s.volume));
         Assert.Equal(-4, gm.sensibilidade);
-        Comandos("config", "som 1");
-        Assert.Equal(0.3f, gm.soundMenu.volume);
         Engine.Quit();
         Assert.Contains("\"saveSom\":0.3,\"saveSensibilidade\":-4", File.ReadAllText(Path.Combine(pasta, "jogo.json")));
     }

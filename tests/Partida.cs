@@ -58,7 +58,7 @@ public abstract class Partida : IDisposable
     {
         Obstaculos obstaculo = Proximo;
         Transform alvo = Arcos(obstaculo).First(a => a.CompareTag("CentroArco") == pelaCorDoRastro);
-        while (ScriptAviao.Vivo && Aviao.transform.position.z < alvo.position.z + 1)
+        for (int quadro = 0; quadro < 1000 && ScriptAviao.Vivo && Aviao.transform.position.z < alvo.position.z + 1; quadro++)
         {
             float distancia = alvo.position.x - Aviao.transform.position.x;
             CrossPlatformInputManager.SetAxis("Horizontal", Math.Clamp(distancia - ScriptAviao.rb.velocity.x * 0.5f, -1, 1));
@@ -72,7 +72,7 @@ public abstract class Partida : IDisposable
     {
         cena.Comando("jogar");
         Voar(false);
-        while (!cena.gameManager.Menu.activeSelf)
+        for (int quadro = 0; quadro < 1000 && !cena.gameManager.Menu.activeSelf; quadro++)
             Engine.Frame();
     }
 }
