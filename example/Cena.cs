@@ -15,8 +15,6 @@ public class Cena
     public GameManager gameManager;
     public Loja loja;
     public Patentes patentes;
-    public GameObject prefabObstaculo;
-    private GameObject menu;
     private readonly List<GameObject> paineis = new List<GameObject>();
     private readonly List<Component> textos = new List<Component>();
     private Dictionary<string, Action<float>> botoes;
@@ -45,8 +43,7 @@ public class Cena
         gameManager.FormatoDoArquivo = loja.FormatoDoArquivo = patentes.FormatoDoArquivo = "json";
 
         GameObject canvas = Objeto("Canvas", null);
-        menu = Painel("Menu", canvas, true);
-        gameManager.Menu = menu;
+        GameObject menu = gameManager.Menu = Painel("Menu", canvas, true);
         gameManager.txtDinheiro = Texto<Text>("txtDinheiro", canvas, "");
         gameManager.txtPontuacao = Texto<Text>("txtPontuacao", canvas, "000000");
         gameManager.txtMultiplicador = Texto<Text>("txtMultiplicador", canvas, "X1");
@@ -68,7 +65,7 @@ public class Cena
         gameManager.soundMenu = sons.AddComponent<AudioSource>();
         gameManager.soundMenu.playOnAwake = true;
         gameManager.soundGame = sons.AddComponent<AudioSource>();
-        gameManager.prefabObstaculo = prefabObstaculo = Obstaculo();
+        gameManager.prefabObstaculo = Obstaculo();
 
         loja.gameManager = gameManager;
         loja.positionAviao = Objeto("positionAviao", null).transform;
@@ -223,7 +220,7 @@ public class Cena
             Esperar(Numero(1));
         else if (!botoes.TryGetValue(partes[0], out Action<float> botao))
             return "comando desconhecido: " + partes[0];
-        else if (!menu.activeSelf)
+        else if (!gameManager.Menu.activeSelf)
             return "os botões do menu estão escondidos durante o voo";
         else
         {
