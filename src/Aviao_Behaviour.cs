@@ -84,22 +84,20 @@ public class Aviao_Behaviour : MonoBehaviour
             if (CrossPlatformInputManager.GetAxis("Horizontal") < 0)
             {
              
-               // Modelo.rotation.x is a quaternion component, not an angle in degrees, yet it is
-               // passed to Euler here.
-               Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.x, 0, E_rotationZ),
+               Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.eulerAngles.x, 0, E_rotationZ),
                     Time.deltaTime);
             }
             
             else if (CrossPlatformInputManager.GetAxis("Horizontal") > 0)
             {
 
-                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.x, 0, D_rotationZ),
+                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.eulerAngles.x, 0, D_rotationZ),
                     Time.deltaTime);
 
             }
             
             else {
-                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.x, 0, 0), Time.deltaTime);
+                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(Modelo.rotation.eulerAngles.x, 0, 0), Time.deltaTime);
             }
 
 
@@ -123,7 +121,7 @@ public class Aviao_Behaviour : MonoBehaviour
             {
             
               
-                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(rotationX_Baixo, 0, Modelo.rotation.z),
+                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(rotationX_Baixo, 0, Modelo.rotation.eulerAngles.z),
                     Time.deltaTime);
                 
             }
@@ -131,13 +129,13 @@ public class Aviao_Behaviour : MonoBehaviour
             {
                 
                
-                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(rotationX_Cima, 0, Modelo.rotation.z),
+                Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(rotationX_Cima, 0, Modelo.rotation.eulerAngles.z),
                     Time.deltaTime);
             }
           
           
           else {
-              Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(0, 0, Modelo.rotation.z), Time.deltaTime);
+              Modelo.rotation = Quaternion.Lerp(Modelo.rotation, Quaternion.Euler(0, 0, Modelo.rotation.eulerAngles.z), Time.deltaTime);
           }
 
           // Forward speed is overwritten every step instead of accumulated, so only aceleração

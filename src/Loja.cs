@@ -134,6 +134,8 @@ public class Loja : MonoBehaviour
             Instantiate(ListaAvioes[aviaoAtual].ObjetoAviao, positionAviao.position, positionAviao.rotation);
             aviao = GameObject.FindGameObjectWithTag("Player");
             aviaoDemostracao = aviaoAtual;
+            txtValor.text = ListaAvioes[aviaoDemostracao].valor.ToString("f0");
+            txtMultiplicador.text = "X" + ListaAvioes[aviaoDemostracao].ObjetoAviao.GetComponent<Aviao_Behaviour>().Multiplicador;
         }
     }
     [Serializable]
@@ -141,8 +143,8 @@ public class Loja : MonoBehaviour
     {
         public int saveAviaoAtual;
         /// <summary>
-        /// There is one price per list index, so ListaAvioes must keep its order and at least as
-        /// many entries as were saved.
+        /// There is one price per list index, so ListaAvioes must keep its order; saved prices past
+        /// its end are not loaded.
         /// </summary>
         public List<float> listaDeValores = new List<float>();
     }
@@ -174,7 +176,7 @@ public class Loja : MonoBehaviour
             if (dado == null)
                 return;
 
-            for (int i = 0; i < dado.listaDeValores.Count; i++)
+            for (int i = 0; i < dado.listaDeValores.Count && i < ListaAvioes.Count; i++)
             {
                 ListaAvioes[i].valor = dado.listaDeValores[i];
             }

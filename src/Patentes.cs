@@ -231,7 +231,7 @@ public class Patentes : MonoBehaviour
 
             // patenteAtual becomes the highest claimed index, so flags [true, true, false, true]
             // give 3.
-            for (int i = 0; i < dado.listaDeBooleanas.Count; i++)
+            for (int i = 0; i < dado.listaDeBooleanas.Count && i < ListaPatentes.Count; i++)
             {
                 // Setting isOn raises the toggle's onValueChanged when the value changes, the same
                 // as a click.

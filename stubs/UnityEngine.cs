@@ -139,9 +139,24 @@ namespace UnityEngine
             return new Quaternion((float)(cy * sx * cz + sy * cx * sz), (float)(sy * cx * cz - cy * sx * sz),
                 (float)(cy * cx * sz - sy * sx * cz), (float)(cy * cx * cz + sy * sx * sz));
         }
+        /// <summary>The angles that Euler turns back into this rotation, in degrees from 0 to 360.</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double degrees = 180 / Math.PI;
+                double ax = Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1)) * degrees;
+                double ay = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * degrees;
+                double az = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * degrees;
+                return new Vector3((float)((ax + 360) % 360), (float)((ay + 360) % 360), (float)((az + 360) % 360));
+            }
+        }
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             t = Math.Clamp(t, 0, 1);
+            // q and -q are the same rotation: the shorter way is taken.
+            if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0)
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
             float length = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);

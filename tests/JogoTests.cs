@@ -45,6 +45,9 @@ public class JogoTests : Partida
         Assert.Equal(-0.2f * 0.94f, ScriptAviao.rb.velocity.y, 4);
         cena.Comando("esperar 1");
         Assert.True(Aviao.transform.position.x > 1 && Aviao.transform.position.y < -1);
+        // The model pitches down toward 20 degrees and rolls right toward -30 at once.
+        Vector3 modelo = ScriptAviao.Modelo.rotation.eulerAngles;
+        Assert.True(modelo.x > 10 && modelo.z > 180 && modelo.z < 345, "modelo " + modelo);
     }
 
     [Fact]

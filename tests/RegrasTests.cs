@@ -19,12 +19,14 @@ public class RegrasTests : Partida
     }
 
     [Fact]
-    public void PatentesRecarregadas_AMaisAltaResgatadaEOEmblema()
+    public void SalvoComItensAMais_CarregaOsQueExistemEAPatenteMaisAlta()
     {
-        Salvo("patentes", "{\"saveHorasDeVoo\":70,\"patenteAtual\":0,\"listaDeBooleanas\":[true,true,false,true]}");
+        Salvo("patentes", "{\"saveHorasDeVoo\":70,\"patenteAtual\":0,\"listaDeBooleanas\":[true,true,false,true,false]}");
+        Salvo("loja", "{\"saveAviaoAtual\":1,\"listaDeValores\":[0,0,4000,900]}");
         Abrir();
+        Assert.Equal("Caça", ScriptAviao.nomeDoAviao);
         Patentes p = cena.patentes;
-        Assert.Equal(3, p.patenteAtual);
+        Assert.Equal((3, 70f), (p.patenteAtual, p.horasDeVoo));
         Assert.Same(p.ListaPatentes[3].ImagemPatente, p.imgPatentePanel.sprite);
         Assert.Equal(new[] { false, false, true, false }, p.ListaPatentes.Select(l => l.btnPatente.interactable));
     }
