@@ -17,13 +17,13 @@ public class Aviao_Behaviour : MonoBehaviour
     
     private float rotationX;
     
-    [Space(+15)]
+    [Space(15)]
     public float rotationX_Cima;
-    [Space(+15)]
+    [Space(15)]
     public float rotationX_Baixo;
-    [Space(+15)]
+    [Space(15)]
     public float E_rotationZ;
-    [Space(+15)]
+    [Space(15)]
     public float D_rotationZ;
     
     public Animator animator;
@@ -48,10 +48,9 @@ public class Aviao_Behaviour : MonoBehaviour
         {
             if (aceleração < 30)
             {
-                float ac = aceleração * 2;
                 // The gain shrinks as speed rises: at 5 it adds deltaTime/10 per step, at 20 only
                 // deltaTime/40, and it stops at 30.
-                aceleração += Time.deltaTime / ac;
+                aceleração += Time.deltaTime / (aceleração * 2);
             }
 
 
