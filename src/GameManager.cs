@@ -186,8 +186,7 @@ public class GameManager : MonoBehaviour
         pontuacao += Time.deltaTime * multiplicador * scriptAviao.aceleração;
         // Only the display is truncated. The stored float keeps its fraction, and that value is
         // compared against the record.
-        int p = (int)pontuacao;
-        txtPontuacao.text = p.ToString();
+        txtPontuacao.text = ((int)pontuacao).ToString();
     }
     public void Jogar(bool jogar)
     {
@@ -231,8 +230,7 @@ public class GameManager : MonoBehaviour
         aviao.transform.localEulerAngles = new Vector3(0, 0, 0);
         scriptAviao.Modelo.localEulerAngles = new Vector3(0, 0, 0);
         scriptAviao.cronometro = 0;
-        GameObject newObstaculo = GameObject.FindGameObjectWithTag("Obstaculo");
-        Destroy(newObstaculo);
+        Destroy(GameObject.FindGameObjectWithTag("Obstaculo"));
         txtRecord.text = "" + pontuacaoMaxima.ToString("f0");
         //Salvando os dados da Loja no arquivo
         Save();
@@ -266,7 +264,7 @@ public class GameManager : MonoBehaviour
         // The price is the number of multipliers already bought times 1000: the first costs 0, the
         // second 1000, the third 2000. ComprarMultiplicador reads valorMultiplicador, so this
         // method must run first or the price stays at its last value.
-        valorMultiplicador = (multiplicadorComprado) * 1000;
+        valorMultiplicador = multiplicadorComprado * 1000;
         txtMensagemCompraMultiplicador.text = "Sera cobrado " + valorMultiplicador + " moedas";
     }
     public void ComprarMultiplicador()
